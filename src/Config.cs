@@ -25,6 +25,15 @@ namespace ToxPDX
         }
 
         /// <summary>
+        /// The values that Action stores; ActionString maps them to the lookup's action names.
+        /// </summary>
+        public enum ActionTypeLabel
+        {
+            ToxicologicalMonograph = 0,
+            Imprint = 1
+        }
+
+        /// <summary>
         /// Constructor - Do NOT put any initialization code that requires something to already exist here.
         /// </summary>
         public Config()
