@@ -338,7 +338,7 @@ namespace ToxPDX
             SaveTrace.DevOutput("BuildToxPDXLegacyConfigFileFromJSON Starting");
 
             Config config = new Config();
-            config = DeserializeJSONToObject<Config>(pathToConfigJSONFile, config, config.FileErrorRetryAttempts);
+            config = DeserializeJSONToObject<Config>(pathToConfigJSONFile, config, appDefaults.FileErrorRetryAttempts);
             DecryptPassword(config);
 
             string baseInternetURL = String.Empty;

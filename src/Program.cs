@@ -43,7 +43,7 @@ namespace ToxPDX
                 {
                     Config tempConfig = new Config();
                     AppMethods tempMethods = new AppMethods();
-                    tempConfig = tempMethods.DeserializeJSONToObject<Config>(Path.Combine(ConfigDir, "config.json"), tempConfig, tempConfig.FileErrorRetryAttempts);
+                    tempConfig = tempMethods.DeserializeJSONToObject<Config>(Path.Combine(ConfigDir, "config.json"), tempConfig, new AppDefaults().FileErrorRetryAttempts);
                     SaveTrace.enableTrace = tempConfig.EnableTrace;
                 }
                 catch (Exception e)

@@ -55,7 +55,8 @@ namespace ToxPDX
 
         public static void DevOutput(string s)
         {
-
+            if (enableTrace)
+                Output(s);
         }
     }
 }
