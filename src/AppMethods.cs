@@ -932,7 +932,9 @@ namespace ToxPDX
             SaveTrace.DevOutput("DeleteXMLFilesFromDir Starting");
             foreach (string file in Directory.GetFiles(saveLocation, "*.xml"))
             {
-                File.Delete(file);
+                // product.xml is the saved answer for the case tool; DeleteProductXMLFile removes it.
+                if (Path.GetFileName(file) != "product.xml")
+                    File.Delete(file);
             }
             SaveTrace.DevOutput("DeleteXMLFilesFromDir Exiting");
         }

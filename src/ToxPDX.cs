@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
+using System.Linq;
 
 namespace ToxPDX
 {
@@ -269,9 +270,9 @@ namespace ToxPDX
 
             if (_config.DocType != "POISINDEX-MGMT")
             {
-                if (Directory.GetFiles(_config.SaveLocation, "*.xml").Length != 0)
+                if (Directory.GetFiles(_config.SaveLocation, "*.xml").Any(file => Path.GetFileName(file) != "product.xml"))
                 {
-                    string[] xmlFile = Directory.GetFiles(_config.SaveLocation, "*.xml");
+                    string[] xmlFile = Directory.GetFiles(_config.SaveLocation, "*.xml").Where(file => Path.GetFileName(file) != "product.xml").ToArray();
                     XmlDocument xdocPDXProduct = new XmlDocument();
 
                     if (xmlFile[0] != null)
