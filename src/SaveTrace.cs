@@ -10,7 +10,7 @@ namespace ToxPDX
     /// </summary>
     static class SaveTrace
     {
-        public static bool enableTrace = true;
+        public static bool enableTrace = false;
 
         static DateTime lastOutput = DateTime.MinValue;
 
