@@ -30,7 +30,6 @@ namespace ToxPDX
         {
             SaveTrace.DevOutput("saveConfigButton_Click Started");
             _appMethods.SaveApplicationConfiguration(_config, true);
-            this.configPropertyGrid.Refresh();
             SaveTrace.DevOutput("saveConfigButton_Click Exiting");
         }
 
