@@ -6,7 +6,6 @@ namespace ToxPDX
 {
     public class About : Form
     {
-        private System.ComponentModel.IContainer components = null;
         private PictureBox logoPictureBox;
         private Label productLabel;
         private Button okButton;
@@ -20,15 +19,6 @@ namespace ToxPDX
         private void okButton_Click(object sender, EventArgs e)
         {
             Close();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

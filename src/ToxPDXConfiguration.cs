@@ -10,7 +10,6 @@ namespace ToxPDX
         private UserConfig userConfig;
         private AppMethods _appMethods;
 
-        private System.ComponentModel.IContainer components = null;
         private PropertyGrid configPropertyGrid;
         private Button saveConfigButton;
         private Button showInteractiveFormButton;
@@ -38,15 +37,6 @@ namespace ToxPDX
             SaveTrace.DevOutput("showInteractiveFormButton_Click Started");
             new ToxPDX(_config, userConfig, _appMethods).Show();
             SaveTrace.DevOutput("showInteractiveFormButton_Click Exiting");
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
