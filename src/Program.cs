@@ -241,6 +241,7 @@ namespace ToxPDX
                             // args, then exits with code 0 before the window is shown or any
                             // lookup is made.
                             frmToxPDX.checkForProdButton_Click(null, EventArgs.Empty);
+                            frmToxPDX.toxPDXFormNotifyIcon.Visible = false;
                             Environment.Exit(0);
                         }
 

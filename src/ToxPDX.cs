@@ -1228,6 +1228,9 @@ namespace ToxPDX
         {
             SaveTrace.DevOutput("ToxPDX_FormClosed Started");
 
+            if (this.toxPDXFormNotifyIcon != null)
+                this.toxPDXFormNotifyIcon.Visible = false;
+
             _appMethods.DeleteXMLFilesFromDir(_config.SaveLocation);
 
             _appMethods.DeleteProductXMLFile(_config.SaveLocation);

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace ToxPDX
@@ -37,6 +38,15 @@ namespace ToxPDX
             SaveTrace.DevOutput("showInteractiveFormButton_Click Started");
             new ToxPDX(_config, userConfig, _appMethods).Show();
             SaveTrace.DevOutput("showInteractiveFormButton_Click Exiting");
+        }
+
+        private void ToxPDXConfiguration_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            // Close the interactive windows still open, so that their FormClosed hides their tray icons.
+            foreach (ToxPDX toxPDXForm in Application.OpenForms.OfType<ToxPDX>().ToList())
+            {
+                toxPDXForm.Close();
+            }
         }
 
         private void InitializeComponent()
@@ -90,6 +100,7 @@ namespace ToxPDX
             this.Name = "ToxPDXConfiguration";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "ToxPDX Configuration";
+            this.FormClosed += new FormClosedEventHandler(this.ToxPDXConfiguration_FormClosed);
             this.ResumeLayout(false);
         }
     }

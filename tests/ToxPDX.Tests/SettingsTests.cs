@@ -70,8 +70,13 @@ namespace ToxPDX.Tests
             Assert.Equal(SaveLocation, loaded.SaveLocation);
 
             Helpers.Field<Button>(window, "showInteractiveFormButton").PerformClick();
-            Assert.Contains(Application.OpenForms.Cast<Form>(), form => form is ToxPDX && form.Visible);
+            ToxPDX interactive = Application.OpenForms.OfType<ToxPDX>().Single();
+            Assert.True(interactive.Visible);
             Assert.True(window.Visible);
+
+            window.Close();
+            Assert.Empty(Application.OpenForms.OfType<ToxPDX>());
+            Assert.False(interactive.toxPDXFormNotifyIcon.Visible);
         }
 
         [Fact]
