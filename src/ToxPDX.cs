@@ -381,6 +381,7 @@ namespace ToxPDX
             _showingInfoLoadPopup = true;
             this.showConfigButton.Visible = false;
             this.minimizeToSystemTrayButton.Visible = false;
+            this.minimizeToSystemTrayButton.Enabled = false;
             this.Controls.Remove(GenericCodeLabel);
             this.Controls.Remove(genericCodeTextBox);
             this.Controls.Remove(pdxCodeLabel);

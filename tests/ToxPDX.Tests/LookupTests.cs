@@ -75,7 +75,9 @@ namespace ToxPDX.Tests
             config.SearchTerm = "ibuprofen";
             Methods.FormatSearchString(config);
             new WebClient().DownloadString(Methods.BuildURL(config)); // the user's pick in the browser
-            var window = new ToxPDX(config, DefaultUserConfig(), Methods);
+            UserConfig userConfig = DefaultUserConfig();
+            userConfig.SavedGUID = config.GUID;
+            var window = new ToxPDX(config, userConfig, Methods);
             window.Show();
 
             window.checkForProdButton.PerformClick();
@@ -90,6 +92,8 @@ namespace ToxPDX.Tests
                 Application.DoEvents();
             Assert.Equal("Push to toxiCALL®", window.checkForProdButton.Text);
             Assert.True(window.checkForProdButton.Enabled);
+            Button minimizeToSystemTrayButton = Helpers.Field<Button>(window, "minimizeToSystemTrayButton");
+            Assert.True(minimizeToSystemTrayButton.Visible && minimizeToSystemTrayButton.Enabled);
         }
 
         [Fact]
