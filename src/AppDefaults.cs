@@ -55,7 +55,17 @@ namespace ToxPDX
 		public bool SharedEnvironment { get; set; } = true;
 		public string Source { get; set; } = "caseTool";
 		public string TerminateOnTitle { get; set; } = "Toxicall";
+		[XmlIgnore]
 		public Color ToxPDXFormBackColor { get; set; } = Color.DarkGray;
+		/// <summary>
+		/// ToxPDXFormBackColor as XmlSerializer writes and reads it, since Color has no settable members.
+		/// </summary>
+		[XmlElement("ToxPDXFormBackColor")]
+		public string ToxPDXFormBackColorHtml
+		{
+			get { return ColorTranslator.ToHtml(ToxPDXFormBackColor); }
+			set { ToxPDXFormBackColor = ColorTranslator.FromHtml(value); }
+		}
 		public Point ToxPDXFormLocation { get; set; } = new Point(200, 200);
 		public double ToxPDXFormOpacity { get; set; } = 1;
 		public bool UseDefaultBrowser { get; set; } = true;

@@ -159,7 +159,8 @@ namespace ToxPDX
             }
             else
             {
-                WriteINI("Configuration", "Password", config.Password, pathToConfigFile);
+                // The password is kept only in config.json, encrypted.
+                WriteINI("Configuration", "Password", string.Empty, pathToConfigFile);
             }
 
             WriteINI("Configuration", "SaveLocation", config.SaveLocation, pathToConfigFile);
@@ -379,7 +380,7 @@ namespace ToxPDX
                 "IntranetURL=" + intranetURL + Environment.NewLine +
                 "InternetHCSVersion=" + config.InternetHCSVersion.ToString() + Environment.NewLine +
                 "IntranetHCSVersion=" + config.IntranetHCSVersion.ToString() + Environment.NewLine +
-                "Password=" + config.Password + Environment.NewLine +
+                "Password=" + string.Empty + Environment.NewLine +
                 "SaveLocation=" + config.SaveLocation + Environment.NewLine +
                 "SearchType=" + config.SearchType.ToString() + Environment.NewLine +
                 "Source=" + config.Source + Environment.NewLine +
@@ -467,7 +468,9 @@ namespace ToxPDX
 
             appConfig.Browser = legacyConfig.Browser;
             appConfig.Institution = legacyConfig.Institution;
-            appConfig.Password = legacyConfig.Password;
+            // A ToxPDX.cfg written before the password moved to config.json alone still holds it.
+            if (!string.IsNullOrEmpty(legacyConfig.Password))
+                appConfig.Password = legacyConfig.Password;
             appConfig.SaveLocation = legacyConfig.SaveLocation;
             appConfig.SearchType = legacyConfig.SearchType;
             appConfig.Source = legacyConfig.Source;

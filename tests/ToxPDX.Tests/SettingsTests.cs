@@ -1,8 +1,10 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 using Xunit;
 
 namespace ToxPDX.Tests
@@ -64,6 +66,7 @@ namespace ToxPDX.Tests
             Assert.Equal(new[] { "Save ToxPDX Configuration: Configuration Saved" }, seen);
             Assert.Equal("s3cret", config.Password);
             Assert.DoesNotContain("s3cret", File.ReadAllText(Path.Combine(Helpers.ProgramDir, "config.json")));
+            Assert.DoesNotContain("s3cret", File.ReadAllText(Path.Combine(Helpers.ProgramDir, "ToxPDX.cfg")));
             Config loaded = Methods.ToxPDXConfigurationLoad(new Config(), new AppDefaults(), Helpers.ProgramDir);
             Assert.Equal("Edited Institution", loaded.Institution);
             Assert.Equal("s3cret", loaded.Password);
@@ -97,6 +100,23 @@ namespace ToxPDX.Tests
             Assert.Equal("pw", loaded.Password);
             Assert.Equal(2, loaded.SearchType);
             Assert.DoesNotContain("\"pw\"", File.ReadAllText(Path.Combine(Helpers.ProgramDir, "config.json")));
+
+            File.Delete(Path.Combine(Helpers.ProgramDir, "ToxPDX.cfg"));
+            Methods.BuildToxPDXLegacyConfigFileFromJSON(defaults, Path.Combine(Helpers.ProgramDir, "config.json"));
+            Assert.Null(Methods.GetINI("Configuration", "Password", Path.Combine(Helpers.ProgramDir, "ToxPDX.cfg")));
+            Assert.Equal("pw", Methods.ToxPDXConfigurationLoad(new Config(), defaults, Helpers.ProgramDir).Password);
+        }
+
+        [Fact]
+        public void DefaultsKeepTheirColourThroughTheXmlSerializer()
+        {
+            var serializer = new XmlSerializer(typeof(AppDefaults));
+            var xml = new StringWriter();
+            serializer.Serialize(xml, new AppDefaults { ToxPDXFormBackColor = Color.Red });
+
+            var loaded = (AppDefaults)serializer.Deserialize(new StringReader(xml.ToString()));
+
+            Assert.Equal(Color.Red.ToArgb(), loaded.ToxPDXFormBackColor.ToArgb());
         }
 
         [Fact]
