@@ -698,8 +698,8 @@ namespace ToxPDX
 
                 if (!string.IsNullOrWhiteSpace(config.Username))
                 {
-                    url = string.Format("{0}&institution={1}", url, config.Institution);
-                    url = string.Format("{0}^{1}^{2}", url, config.Username, config.Password);
+                    url = string.Format("{0}&institution={1}", url, HttpUtility.UrlEncode(config.Institution));
+                    url = string.Format("{0}^{1}^{2}", url, HttpUtility.UrlEncode(config.Username), HttpUtility.UrlEncode(config.Password));
                 }
 
                 url = string.Format("{0}&SearchType={1}", url, config.SearchTypeString);
@@ -751,8 +751,8 @@ namespace ToxPDX
 
                 if (!string.IsNullOrWhiteSpace(config.Username))
                 {
-                    url = string.Format("{0}&institution={1}", url, config.Institution);
-                    url = string.Format("{0}^{1}^{2}", url, config.Username, config.Password);
+                    url = string.Format("{0}&institution={1}", url, HttpUtility.UrlEncode(config.Institution));
+                    url = string.Format("{0}^{1}^{2}", url, HttpUtility.UrlEncode(config.Username), HttpUtility.UrlEncode(config.Password));
                 }
 
                 url = string.Format("{0}&SearchType={1}", url, config.SearchTypeString);
@@ -794,7 +794,7 @@ namespace ToxPDX
             else
             {
                 url = string.Format("{0}{1}pdxRefID={2}&docType={3}&institution={4}^{5}^{6}&responseFormat={7}",
-                   config.InternetHCS20WSURL, config.InternetHCS20WSGetSubURL, pdxRefID, config.DocType, config.Institution, config.Username, config.Password, config.ResponseFormat);
+                   config.InternetHCS20WSURL, config.InternetHCS20WSGetSubURL, pdxRefID, config.DocType, HttpUtility.UrlEncode(config.Institution), HttpUtility.UrlEncode(config.Username), HttpUtility.UrlEncode(config.Password), config.ResponseFormat);
             }
 
             SaveTrace.DevOutput("BuildInternetGetURL Exiting");
@@ -816,7 +816,7 @@ namespace ToxPDX
             else
             {
                 url = string.Format("{0}{1}pdxRefID={2}&docType={3}&institution={4}^{5}^{6}&responseFormat={7}",
-                   config.IntranetHCS20WSURL, config.IntranetHCS20WSGetSubURL, pdxRefID, config.DocType, config.Institution, config.Username, config.Password, config.ResponseFormat);
+                   config.IntranetHCS20WSURL, config.IntranetHCS20WSGetSubURL, pdxRefID, config.DocType, HttpUtility.UrlEncode(config.Institution), HttpUtility.UrlEncode(config.Username), HttpUtility.UrlEncode(config.Password), config.ResponseFormat);
             }
 
             SaveTrace.DevOutput("BuildIntranetGetURL Exiting");

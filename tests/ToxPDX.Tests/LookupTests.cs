@@ -16,9 +16,9 @@ namespace ToxPDX.Tests
 
         string Save => Path.Combine(folder, "save");
 
-        void InstallConfig()
+        void InstallConfig(string extra = "")
         {
-            File.WriteAllText(Path.Combine(folder, "config.json"), Helpers.ExampleConfig(service.Port, Save));
+            File.WriteAllText(Path.Combine(folder, "config.json"), Helpers.ExampleConfig(service.Port, Save, extra));
         }
 
         string BrowsedUrl()
@@ -30,7 +30,7 @@ namespace ToxPDX.Tests
         [Fact]
         public void ImprintLookupSendsBothSidesWithThePartialWildcard()
         {
-            InstallConfig();
+            InstallConfig("\"Institution\":\"A&B Poison\",\"Username\":\"amy\",");
 
             Assert.Equal(0, Helpers.Run(folder, "TYPE=1 TERM=AS,32* INT=1"));
 
@@ -40,6 +40,7 @@ namespace ToxPDX.Tests
             Assert.Equal("32^partial", query["ImprintSide2"]);
             Assert.Equal("Code", query["SearchType"]);
             Assert.StartsWith("TXC_", query["pdxRefID"]);
+            Assert.Equal("A&B Poison^amy^", query["institution"]);
         }
 
         [Fact]
@@ -79,6 +80,10 @@ namespace ToxPDX.Tests
             userConfig.SavedGUID = config.GUID;
             var window = new ToxPDX(config, userConfig, Methods);
             window.Show();
+            config.Institution = "A&B Poison";
+            config.Username = "amy";
+            config.Password = "p&w";
+            Assert.Equal("A&B Poison^amy^p&w", HttpUtility.ParseQueryString(new Uri(Methods.BuildInternetGetURL(config)).Query)["institution"]);
 
             window.checkForProdButton.PerformClick();
 
