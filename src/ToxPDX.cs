@@ -277,13 +277,21 @@ namespace ToxPDX
 
                     if (xmlFile[0] != null)
                     {
-                        xdocPDXProduct.Load(xmlFile[0]);
+                        try
+                        {
+                            xdocPDXProduct.Load(xmlFile[0]);
 
-                        // 2019-06-24:Code was not previously assigned
-                        // forcing toxPDX to Attempt to process a noneexistent XML file.
-                        xmlProductDocument = xdocPDXProduct.OuterXml;
+                            // 2019-06-24:Code was not previously assigned
+                            // forcing toxPDX to Attempt to process a noneexistent XML file.
+                            xmlProductDocument = xdocPDXProduct.OuterXml;
 
-                        ProcessXMLProductDocument(xmlProductDocument, _config.FileErrorRetryAttempts);
+                            ProcessXMLProductDocument(xmlProductDocument, _config.FileErrorRetryAttempts);
+                        }
+                        catch (Exception ex)
+                        {
+                            // A document still being written is left for the next tick.
+                            SaveErrorLog.Output("Class: ToxPDX.cs - Method: CheckForDocumentFile - Error: " + ex.Message);
+                        }
                     }
                 }
             }
@@ -306,6 +314,11 @@ namespace ToxPDX
             checkForProdButton.Update();
             checkForProdButton.Refresh();
             Application.DoEvents();
+
+            // The popup shows only what this fetch received, never an earlier product.
+            this.genericCodeTextBox.Text = string.Empty;
+            this.pdxCodeTextBox.Text = string.Empty;
+            this.tradeNameTextBox.Text = string.Empty;
 
             string url = string.Empty;
 

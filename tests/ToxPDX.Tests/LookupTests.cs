@@ -99,6 +99,14 @@ namespace ToxPDX.Tests
             Assert.True(window.checkForProdButton.Enabled);
             Button minimizeToSystemTrayButton = Helpers.Field<Button>(window, "minimizeToSystemTrayButton");
             Assert.True(minimizeToSystemTrayButton.Visible && minimizeToSystemTrayButton.Enabled);
+
+            string lacking = Path.Combine(SaveLocation, "lacking.txt"); // a document without its productId
+            File.WriteAllText(lacking, "<PDXGetDocumentResponse><document><aapcc>0200104</aapcc></document></PDXGetDocumentResponse>");
+            config.InternetHCS20WSURL = new Uri(lacking).AbsoluteUri;
+            config.InternetHCS20WSGetSubURL = "?";
+            window.checkForProdButton.PerformClick();
+            Assert.Equal("No Data Received", window.checkForProdButton.Text);
+            Assert.Equal("Generic: ", Helpers.Field<Label>(window, "GenericCodeLabel").Text);
         }
 
         [Fact]
@@ -111,6 +119,11 @@ namespace ToxPDX.Tests
             window.Show();
             string dropped = Path.Combine(SaveLocation, "pdx-1100002.xml");
             string document = "<document><aapcc>0200102</aapcc><productId>1100002</productId><tradeName>Acetaminophen 500 mg Tablet</tradeName></document>";
+
+            File.WriteAllText(dropped, document.Substring(0, 40)); // still being written at the next tick
+            Helpers.Pump();
+            Helpers.Pump();
+            Assert.True(File.Exists(dropped));
 
             File.WriteAllText(dropped, document);
             Helpers.Field<Button>(window, "deleteXMLFilesButton").PerformClick();
