@@ -72,6 +72,11 @@ namespace ToxPDX
             catch (Exception ex)
             {
                 SaveErrorLog.Output("Error while serializing object to JSON: " + ex);
+
+                if (successMessageBox)
+                {
+                    MessageBox.Show("Configuration Not Saved" + Environment.NewLine + Environment.NewLine + "Error: " + ex.Message, "Save ToxPDX Configuration", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
             }
             SaveTrace.DevOutput("SerializeObjectToJSON Exiting");
         }
@@ -81,11 +86,11 @@ namespace ToxPDX
             SaveTrace.DevOutput("DeserializeJSONToObject Starting");
             string jsonConfigInfo = "";
             
-            try
-            {
-                int retryAttemptCount = 0;
+            int retryAttemptCount = 0;
 
-                while (retryAttemptCount < retryAttempts)
+            while (retryAttemptCount < retryAttempts)
+            {
+                try
                 {
                     using (StreamReader sr = new StreamReader(jsonFile))
                     {
@@ -104,10 +109,19 @@ namespace ToxPDX
                     obj = (T)jsonDeserializer.ReadObject(ms); //Deserialize    
                     break;
                 }
-            }
-            catch (Exception ex)
-            {
-                SaveErrorLog.Output("An error was encountered while attempting to deserialize the file: " + jsonFile + ". Error: " + ex.Message);
+                catch (Exception ex)
+                {
+                    retryAttemptCount++;
+
+                    if (retryAttemptCount < retryAttempts)
+                    {
+                        System.Threading.Thread.Sleep(500);
+                    }
+                    else
+                    {
+                        SaveErrorLog.Output("An error was encountered while attempting to deserialize the file: " + jsonFile + ". Error: " + ex.Message);
+                    }
+                }
             }
             SaveTrace.DevOutput("DeserializeJSONToObject Exiting");
             return obj;

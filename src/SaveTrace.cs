@@ -31,15 +31,17 @@ namespace ToxPDX
             {
                 try
                 {
-                    StreamWriter sw = new StreamWriter(traceFile, true);
-                    if (lastOutput != DateTime.MinValue)
+                    using (StreamWriter sw = new StreamWriter(traceFile, true))
                     {
-                        interval = DateTime.Now - lastOutput;
-                        tabs = "\t(" + interval.ToString("c") + ") ";
+                        if (lastOutput != DateTime.MinValue)
+                        {
+                            interval = DateTime.Now - lastOutput;
+                            tabs = "\t(" + interval.ToString("c") + ") ";
+                        }
+                        sw.WriteLine(DateTime.Now.ToString() + tabs + "\t" + s);
+                        lastOutput = DateTime.Now;
+                        sw.Close();
                     }
-                    sw.WriteLine(DateTime.Now.ToString() + tabs + "\t" + s);
-                    lastOutput = DateTime.Now;
-                    sw.Close();
                 }
                 catch (Exception)
                 {
