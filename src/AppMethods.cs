@@ -856,7 +856,7 @@ namespace ToxPDX
                 }
                 catch(Exception ex)
                 {
-                    BroswerNotFoundMessage(ex);
+                    BrowserNotFoundMessage(ex);
                 }
             }
             else
@@ -866,12 +866,12 @@ namespace ToxPDX
             SaveTrace.DevOutput("LaunchBrowserLookup Exiting");
         }
         
-        public void BroswerNotFoundMessage(Exception e)
+        public void BrowserNotFoundMessage(Exception e)
         {
-            SaveTrace.DevOutput("BroswerNotFoundMessage Starting");
+            SaveTrace.DevOutput("BrowserNotFoundMessage Starting");
             MessageBox.Show("The Browser selected could not be found or launched. Please ensure the browser selected is installed and working properly. Error: " + e);
             SaveErrorLog.Output("Error: The Internet browser selected could not be found or launched: " + e);
-            SaveTrace.DevOutput("BroswerNotFoundMessage Exiting");
+            SaveTrace.DevOutput("BrowserNotFoundMessage Exiting");
         }
         
         public void CreateDirectory(string path)
