@@ -860,7 +860,7 @@ namespace ToxPDX
             // END Implementation added to support opacity levels and
             // the change of the form title bar to match the visual
             // appearance of toxiCALL®.
-            Size = new System.Drawing.Size(165, 50);
+            Size = new System.Drawing.Size((int)AppMethods.interactiveSize.width, (int)AppMethods.interactiveSize.height);
             // END Implementation added to support adding buttons to change
             // the visual appearance of the toxiCALL®
             // ToxPDX interactive interface.
@@ -946,14 +946,14 @@ namespace ToxPDX
             {
                 _showingFormConfigOptions = false;
                 this.splitContainer.Panel2Collapsed = true;
-                this.Size = new Size(165, 50);
+                this.Size = new Size((int)AppMethods.interactiveSize.width, (int)AppMethods.interactiveSize.height);
             }
             else
             {
                 _showingFormConfigOptions = true;
 
                 this.splitContainer.Panel2Collapsed = false;
-                this.Size = new Size(340, 50);
+                this.Size = new Size((int)AppMethods.interactiveSize.configWidth, (int)AppMethods.interactiveSize.configHeight);
                 this.splitContainer.SplitterDistance = 170;
             }
 
@@ -1152,7 +1152,7 @@ namespace ToxPDX
                 SaveClientTrace.ClientOutput("ToxPDX_Resize: Executing \"this.Size = new Size Code\" Start");
                 try
                 {
-                    this.Size = new System.Drawing.Size(165, 50);
+                    this.Size = new System.Drawing.Size((int)AppMethods.interactiveSize.width, (int)AppMethods.interactiveSize.height);
                 }
                 catch (Exception ex)
                 {
