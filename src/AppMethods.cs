@@ -641,7 +641,7 @@ namespace ToxPDX
         public void FormatSearchString(Config config)
         {
             SaveTrace.DevOutput("FormatSearchString Starting");
-            if (config.SearchType == 1)
+            if (config.SearchType == (int)Config.SearchTypeLabel.Imprint)
             {
                 List<string> imprints = config.SearchTerm.Split(',').ToList();
                 for (int i = 0; i < imprints.Count; i++)
@@ -686,7 +686,7 @@ namespace ToxPDX
 
                 url = string.Format("{0}action={1}", url, config.ActionString);
 
-                if (config.SearchType == 1)
+                if (config.SearchType == (int)Config.SearchTypeLabel.Imprint)
                 {
                     if(config.ImprintSide2 == string.Empty)
                     {
@@ -741,7 +741,7 @@ namespace ToxPDX
 
                 url = string.Format("{0}action={1}", url, config.ActionString);
 
-                if (config.SearchType == 1)
+                if (config.SearchType == (int)Config.SearchTypeLabel.Imprint)
                 {
                     if (config.ImprintSide2 == string.Empty)
                     {

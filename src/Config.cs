@@ -79,10 +79,10 @@ namespace ToxPDX
             {
                 switch (Action)
                 {
-                    case 0:
+                    case (int)ActionTypeLabel.ToxicologicalMonograph:
                         _ActionString = "toxsearch";
                         break;
-                    case 1:
+                    case (int)ActionTypeLabel.Imprint:
                         _ActionString = "imprintsearch";
                         break;
                 }
