@@ -280,7 +280,7 @@ namespace ToxPDX
         {
             SaveTrace.DevOutput("ToxPDXConfigurationLoad Starting");
 
-            config = DeserializeJSONToObject(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.json"), config, 3);
+            config = DeserializeJSONToObject(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.json"), config, appDefaults.FileErrorRetryAttempts);
             DecryptPassword(config);
 
             LegacyConfig legacyConfig = new LegacyConfig();

@@ -81,7 +81,7 @@ namespace ToxPDX
                 if (File.Exists(Path.Combine(sConfigDir, "config.json")))
                 {
                     Config tempConfig = new Config();
-                    tempConfig = toxPDXMethods.DeserializeJSONToObject<Config>(Path.Combine(sConfigDir, "config.json"), tempConfig, 3);
+                    tempConfig = toxPDXMethods.DeserializeJSONToObject<Config>(Path.Combine(sConfigDir, "config.json"), tempConfig, new AppDefaults().FileErrorRetryAttempts);
                     toxPDXMethods.DecryptPassword(tempConfig);
                     if (tempConfig.EnableClientTraceCode == true)
                     {
