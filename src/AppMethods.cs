@@ -142,24 +142,24 @@ namespace ToxPDX
 
             if(config.InternetHCSVersion == 1)
             {
-                WriteINI("Configuration", "BaseInternetURL", Convert.ToString(config.InternetHCS20URL), pathToConfigFile);
-                WriteINI("Configuration", "InternetURL", Convert.ToString(config.InternetHCS20SubURL), pathToConfigFile);
+                WriteINI("Configuration", "BaseInternetURL", config.InternetHCS20URL, pathToConfigFile);
+                WriteINI("Configuration", "InternetURL", config.InternetHCS20SubURL, pathToConfigFile);
             }
             else if(config.InternetHCSVersion == 2)
             {
-                WriteINI("Configuration", "BaseInternetURL", Convert.ToString(config.InternetHCS20WSURL), pathToConfigFile);
-                WriteINI("Configuration", "InternetURL", Convert.ToString(config.InternetHCS20WSSubURL), pathToConfigFile);
+                WriteINI("Configuration", "BaseInternetURL", config.InternetHCS20WSURL, pathToConfigFile);
+                WriteINI("Configuration", "InternetURL", config.InternetHCS20WSSubURL, pathToConfigFile);
             }
 
             if(config.IntranetHCSVersion == 1)
             {
-                WriteINI("Configuration", "BaseIntranetURL", Convert.ToString(config.IntranetHCS20URL), pathToConfigFile);
-                WriteINI("Configuration", "IntranetURL", Convert.ToString(config.IntranetHCS20SubURL), pathToConfigFile);
+                WriteINI("Configuration", "BaseIntranetURL", config.IntranetHCS20URL, pathToConfigFile);
+                WriteINI("Configuration", "IntranetURL", config.IntranetHCS20SubURL, pathToConfigFile);
             }
             else if(config.IntranetHCSVersion == 2)
             {
-                WriteINI("Configuration", "BaseIntranetURL", Convert.ToString(config.IntranetHCS20WSURL), pathToConfigFile);
-                WriteINI("Configuration", "IntranetURL", Convert.ToString(config.IntranetHCS20WSSubURL), pathToConfigFile);
+                WriteINI("Configuration", "BaseIntranetURL", config.IntranetHCS20WSURL, pathToConfigFile);
+                WriteINI("Configuration", "IntranetURL", config.IntranetHCS20WSSubURL, pathToConfigFile);
             }
             
             WriteINI("Configuration", "Browser", config.Browser, pathToConfigFile);

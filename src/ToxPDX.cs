@@ -967,7 +967,7 @@ namespace ToxPDX
         /*
         Move Event Methods
         */
-        void ToxPDX_MouseDown(System.Object sender, MouseEventArgs e)
+        void ToxPDX_MouseDown(object sender, MouseEventArgs e)
         {
             SaveTrace.DevOutput("ToxPDX_MouseDown Starting");
 
